@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class WindowManager: MonoBehaviour {
+
+	void Awake(){
+		Resolution[] res = Screen.resolutions;
+		int res_length = res.Length;
+		foreach (Resolution r in res) {
+			Debug.Log ("Resolution: " + r.ToString ());
+			if((float)r.width / r.height >= 1.6f){
+				Screen.SetResolution(r.width, r.height, false);
+				break;
+			}
+		}
+		int mid = res_length / 2;
+		Screen.SetResolution(res[mid - 1].width, res[mid - 1].height, false);
+
+	}
+
+
+}
