@@ -100,7 +100,7 @@ public class News : MonoBehaviour
 		int start = date.IndexOf(" ");
 		date = date.Substring(start, 12);
 		string[] brokenDate = date.Split(new char[] { ' ' });
-		date = brokenDate[2] + " " + brokenDate[1] + ", " + brokenDate[3];
+		date = brokenDate[1] + " " + brokenDate[2] + ", " + brokenDate[3];
 		return date;
 	}
 

@@ -200,7 +200,7 @@ public class UpdateKSP : MonoBehaviour {
 		bool onLinux = Application.platform == RuntimePlatform.LinuxPlayer;
 		string patcherPath;
 		if (onLinux) {
-            patcherPath = ApplicationRootPath() + "Patcher.tar.bz";
+            patcherPath = ApplicationRootPath() + "Patcher.tar.gz";
 		} else {
 
             patcherPath = ApplicationRootPath() + "Patcher.zip";
