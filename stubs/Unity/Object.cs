@@ -10,7 +10,6 @@ namespace UnityEngine
     public class Object
     {
         private string objectName;
-        internal bool destroyed;
 
         public virtual string name
         {
@@ -133,6 +132,7 @@ namespace UnityEngine
     public class Component : Object
     {
         internal bool started;
+        internal bool destroyed;
 
         public GameObject gameObject { get; internal set; }
 
