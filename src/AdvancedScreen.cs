@@ -22,7 +22,8 @@ public class AdvancedScreen : MonoBehaviour
     void Start()
     {
         // Looked up by name rather than taken from the inspector, because AdvancedSettings
-        // destroys duplicate copies of itself and only the surviving instance is named here.
+        // destroys duplicate copies of itself and only the surviving instance stays active to be
+        // found.
         advSettings = GameObject.Find("AdvSettings").GetComponent<AdvancedSettings>();
         AMDMode.AddValueChangedDelegate(advChangedDel);
         noLog.AddValueChangedDelegate(advChangedDel);

@@ -26,10 +26,12 @@ public class AdvancedSettings : MonoBehaviour
         already = false;
         // Guards against a second copy after a scene reload. "already" marks the duplicate so it
         // cannot trigger skipLauncher; Destroy takes effect only at the end of the frame, so the
-        // rest of Awake and Start still run on it.
+        // duplicate is also made inactive, which keeps lookups by name from finding it and skips
+        // its Start.
         if (GameObject.FindGameObjectsWithTag("SettingsObj").Length > 1)
         {
             already = true;
+            gameObject.SetActive(false);
             Destroy(gameObject);
         }
         plyObj = GameObject.Find("Play").GetComponent<Play>();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -49,30 +50,31 @@ public class CFGFileOperator : MonoBehaviour
         if (Application.platform == RuntimePlatform.WindowsEditor) { bakPath = System.IO.Path.Combine(Application.dataPath, @"../Settings_Data/settings.cfg.bak"); }
         else { bakPath = System.IO.Path.Combine(Application.dataPath, @"settings.cfg.bak"); }
 
-        // The backup is refreshed from the current file before it is parsed, so a rejected file
-        // also replaces the backup that createSettingsFile then reads.
+        // The backup is refreshed only from a current file that passes the check, so a rejected
+        // file leaves the backup that createSettingsFile then reads.
         if (File.Exists(settingsPath))
         {
+            // Extract all lines from config file into a List, splitting settings at '='s
+            cfgFileLines = File.ReadAllLines(settingsPath).OfType<string>().ToList();
             // Copy current settings file to backup
             try
             {
-                File.Copy(settingsPath, bakPath, true);
-                Debug.Log("Backup file overwritten");
+                if (checkSettingsFile())
+                {
+                    File.Copy(settingsPath, bakPath, true);
+                    Debug.Log("Backup file overwritten");
+                }
             }
             catch (IOException e)
             {
                 Debug.Log("Could not overwrite backup file, reason " + e.Message);
             }
 
-            // Extract all lines from config file into a List, splitting settings at '='s
-            cfgFileLines = File.ReadAllLines(settingsPath).OfType<string>().ToList();
             // A file without the version marker is treated as not a settings file and rebuilt from
-            // the backup, which also sets the UI values; the return skips initializeUIVariables
-            // here.
+            // the backup; initializeUIVariables below then sets the UI values from it.
             if (!checkSettingsFile())
             {
                 createSettingsFile();
-                return;
             }
             else
             {
@@ -192,13 +194,10 @@ public class CFGFileOperator : MonoBehaviour
         cfgFileLines[terrainIndex] = "\tpreset =" + terrainDetail;
         Debug.Log("Terrain detail now: " + cfgFileLines[terrainIndex]);
 
-        // The file stores "force shader model 2.0", the inverse of the sm3Terrain flag. This flips
-        // the static field itself, so a second call without reloading would write the opposite
-        // value.
+        // The file stores "force shader model 2.0", the inverse of the sm3Terrain flag.
         if (settingsDict.ContainsKey("PLANET_FORCE_SHADER_MODEL_2_0 "))
         {
-            sm3Terrain = !sm3Terrain;
-            settingsDict["PLANET_FORCE_SHADER_MODEL_2_0 "] = sm3Terrain.ToString();
+            settingsDict["PLANET_FORCE_SHADER_MODEL_2_0 "] = (!sm3Terrain).ToString();
         }
         if (settingsDict.ContainsKey("PLANET_SCATTER "))
         {
@@ -206,15 +205,15 @@ public class CFGFileOperator : MonoBehaviour
         }
         if (settingsDict.ContainsKey("PLANET_SCATTER_FACTOR "))
         {
-            settingsDict["PLANET_SCATTER_FACTOR "] = scatterDensity.ToString("0.0");
+            settingsDict["PLANET_SCATTER_FACTOR "] = scatterDensity.ToString("0.0", CultureInfo.InvariantCulture);
         }
         if (settingsDict.ContainsKey("QUALITY_PRESET "))
         {
-            settingsDict["QUALITY_PRESET "] = renderQ.ToString("0");
+            settingsDict["QUALITY_PRESET "] = renderQ.ToString("0", CultureInfo.InvariantCulture);
         }
         if (settingsDict.ContainsKey("TEXTURE_QUALITY "))
         {
-            settingsDict["TEXTURE_QUALITY "] = textureQ.ToString("0");
+            settingsDict["TEXTURE_QUALITY "] = textureQ.ToString("0", CultureInfo.InvariantCulture);
         }
         if (settingsDict.ContainsKey("FALLBACK_PART_SHADERS "))
         {
@@ -222,7 +221,7 @@ public class CFGFileOperator : MonoBehaviour
         }
         if (settingsDict.ContainsKey("AERO_FX_QUALITY "))
         {
-            settingsDict["AERO_FX_QUALITY "] = aeroFXQ.ToString("0");
+            settingsDict["AERO_FX_QUALITY "] = aeroFXQ.ToString("0", CultureInfo.InvariantCulture);
         }
         if (settingsDict.ContainsKey("SCREEN_RESOLUTION_WIDTH ") && settingsDict.ContainsKey("SCREEN_RESOLUTION_HEIGHT "))
         {
@@ -237,35 +236,35 @@ public class CFGFileOperator : MonoBehaviour
         }
         if (settingsDict.ContainsKey("ANTI_ALIASING "))
         {
-            settingsDict["ANTI_ALIASING "] = antialias.ToString("0");
+            settingsDict["ANTI_ALIASING "] = antialias.ToString("0", CultureInfo.InvariantCulture);
         }
         if (settingsDict.ContainsKey("SYNC_VBL "))
         {
-            settingsDict["SYNC_VBL "] = vsync.ToString("0");
+            settingsDict["SYNC_VBL "] = vsync.ToString("0", CultureInfo.InvariantCulture);
         }
         if (settingsDict.ContainsKey("FRAMERATE_LIMIT "))
         {
-            settingsDict["FRAMERATE_LIMIT "] = fpsLimit.ToString("0");
+            settingsDict["FRAMERATE_LIMIT "] = fpsLimit.ToString("0", CultureInfo.InvariantCulture);
         }
         if (settingsDict.ContainsKey("SHIP_VOLUME "))
         {
-            settingsDict["SHIP_VOLUME "] = shipVol.ToString();
+            settingsDict["SHIP_VOLUME "] = shipVol.ToString(CultureInfo.InvariantCulture);
         }
         if (settingsDict.ContainsKey("AMBIENCE_VOLUME "))
         {
-            settingsDict["AMBIENCE_VOLUME "] = ambienceVol.ToString();
+            settingsDict["AMBIENCE_VOLUME "] = ambienceVol.ToString(CultureInfo.InvariantCulture);
         }
         if (settingsDict.ContainsKey("MUSIC_VOLUME "))
         {
-            settingsDict["MUSIC_VOLUME "] = musicVol.ToString();
+            settingsDict["MUSIC_VOLUME "] = musicVol.ToString(CultureInfo.InvariantCulture);
         }
         if (settingsDict.ContainsKey("UI_VOLUME "))
         {
-            settingsDict["UI_VOLUME "] = uiVol.ToString();
+            settingsDict["UI_VOLUME "] = uiVol.ToString(CultureInfo.InvariantCulture);
         }
         if (settingsDict.ContainsKey("VOICE_VOLUME "))
         {
-            settingsDict["VOICE_VOLUME "] = voicesVol.ToString();
+            settingsDict["VOICE_VOLUME "] = voicesVol.ToString(CultureInfo.InvariantCulture);
         }
         if (settingsDict.ContainsKey("SOUND_NORMALIZER_ENABLED "))
         {
@@ -273,11 +272,11 @@ public class CFGFileOperator : MonoBehaviour
         }
         if (settingsDict.ContainsKey("SOUND_NORMALIZER_THRESHOLD "))
         {
-            settingsDict["SOUND_NORMALIZER_THRESHOLD "] = normalizerThreshold.ToString();
+            settingsDict["SOUND_NORMALIZER_THRESHOLD "] = normalizerThreshold.ToString(CultureInfo.InvariantCulture);
         }
         if (settingsDict.ContainsKey("SOUND_NORMALIZER_RESPONSIVENESS "))
         {
-            settingsDict["SOUND_NORMALIZER_RESPONSIVENESS "] = normalizerResponsiveness.ToString();
+            settingsDict["SOUND_NORMALIZER_RESPONSIVENESS "] = normalizerResponsiveness.ToString(CultureInfo.InvariantCulture);
         }
 
         writeSettingsFile();
@@ -285,7 +284,7 @@ public class CFGFileOperator : MonoBehaviour
 
     /// <summary>
     /// Copies parsed values into the static fields. Conversions throw on malformed values, and
-    /// float.Parse follows the current culture.
+    /// numbers are read, as saveSettings writes them, in the invariant culture.
     /// </summary>
     private void initializeUIVariables()
     {
@@ -310,15 +309,15 @@ public class CFGFileOperator : MonoBehaviour
         }
         if (settingsDict.ContainsKey("PLANET_SCATTER_FACTOR "))
         {
-            scatterDensity = float.Parse(settingsDict["PLANET_SCATTER_FACTOR "]);
+            scatterDensity = float.Parse(settingsDict["PLANET_SCATTER_FACTOR "], CultureInfo.InvariantCulture);
         }
         if (settingsDict.ContainsKey("QUALITY_PRESET "))
         {
-            renderQ = float.Parse(settingsDict["QUALITY_PRESET "]);
+            renderQ = float.Parse(settingsDict["QUALITY_PRESET "], CultureInfo.InvariantCulture);
         }
         if (settingsDict.ContainsKey("TEXTURE_QUALITY "))
         {
-            textureQ = float.Parse(settingsDict["TEXTURE_QUALITY "]);
+            textureQ = float.Parse(settingsDict["TEXTURE_QUALITY "], CultureInfo.InvariantCulture);
         }
         if (settingsDict.ContainsKey("FALLBACK_PART_SHADERS "))
         {
@@ -326,7 +325,7 @@ public class CFGFileOperator : MonoBehaviour
         }
         if (settingsDict.ContainsKey("AERO_FX_QUALITY "))
         {
-            aeroFXQ = float.Parse(settingsDict["AERO_FX_QUALITY "]);
+            aeroFXQ = float.Parse(settingsDict["AERO_FX_QUALITY "], CultureInfo.InvariantCulture);
         }
         if (settingsDict.ContainsKey("SCREEN_RESOLUTION_WIDTH ") && settingsDict.ContainsKey("SCREEN_RESOLUTION_HEIGHT "))
         {
@@ -340,35 +339,35 @@ public class CFGFileOperator : MonoBehaviour
         }
         if (settingsDict.ContainsKey("ANTI_ALIASING "))
         {
-            antialias = float.Parse(settingsDict["ANTI_ALIASING "]);
+            antialias = float.Parse(settingsDict["ANTI_ALIASING "], CultureInfo.InvariantCulture);
         }
         if (settingsDict.ContainsKey("SYNC_VBL "))
         {
-            vsync = float.Parse(settingsDict["SYNC_VBL "]);
+            vsync = float.Parse(settingsDict["SYNC_VBL "], CultureInfo.InvariantCulture);
         }
         if (settingsDict.ContainsKey("FRAMERATE_LIMIT "))
         {
-            fpsLimit = float.Parse(settingsDict["FRAMERATE_LIMIT "]);
+            fpsLimit = float.Parse(settingsDict["FRAMERATE_LIMIT "], CultureInfo.InvariantCulture);
         }
         if (settingsDict.ContainsKey("SHIP_VOLUME "))
         {
-            shipVol = float.Parse(settingsDict["SHIP_VOLUME "]);
+            shipVol = float.Parse(settingsDict["SHIP_VOLUME "], CultureInfo.InvariantCulture);
         }
         if (settingsDict.ContainsKey("AMBIENCE_VOLUME "))
         {
-            ambienceVol = float.Parse(settingsDict["AMBIENCE_VOLUME "]);
+            ambienceVol = float.Parse(settingsDict["AMBIENCE_VOLUME "], CultureInfo.InvariantCulture);
         }
         if (settingsDict.ContainsKey("MUSIC_VOLUME "))
         {
-            musicVol = float.Parse(settingsDict["MUSIC_VOLUME "]);
+            musicVol = float.Parse(settingsDict["MUSIC_VOLUME "], CultureInfo.InvariantCulture);
         }
         if (settingsDict.ContainsKey("UI_VOLUME "))
         {
-            uiVol = float.Parse(settingsDict["UI_VOLUME "]);
+            uiVol = float.Parse(settingsDict["UI_VOLUME "], CultureInfo.InvariantCulture);
         }
         if (settingsDict.ContainsKey("VOICE_VOLUME "))
         {
-            voicesVol = float.Parse(settingsDict["VOICE_VOLUME "]);
+            voicesVol = float.Parse(settingsDict["VOICE_VOLUME "], CultureInfo.InvariantCulture);
         }
         if (settingsDict.ContainsKey("SOUND_NORMALIZER_ENABLED "))
         {
@@ -376,11 +375,11 @@ public class CFGFileOperator : MonoBehaviour
         }
         if (settingsDict.ContainsKey("SOUND_NORMALIZER_THRESHOLD "))
         {
-            normalizerThreshold = float.Parse(settingsDict["SOUND_NORMALIZER_THRESHOLD "]);
+            normalizerThreshold = float.Parse(settingsDict["SOUND_NORMALIZER_THRESHOLD "], CultureInfo.InvariantCulture);
         }
         if (settingsDict.ContainsKey("SOUND_NORMALIZER_RESPONSIVENESS "))
         {
-            normalizerResponsiveness = float.Parse(settingsDict["SOUND_NORMALIZER_RESPONSIVENESS "]);
+            normalizerResponsiveness = float.Parse(settingsDict["SOUND_NORMALIZER_RESPONSIVENESS "], CultureInfo.InvariantCulture);
         }
     }
 

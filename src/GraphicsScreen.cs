@@ -322,8 +322,7 @@ public class GraphicsScreen : MonoBehaviour
         //Terrain detail
         if (obj == terrainDetailSlider)
         {
-            // The three ranges leave a gap at exactly 0.66, where the label stays as it was. These
-            // bounds also differ from the ones commitCurrentSetting uses when saving.
+            // The three ranges leave a gap at exactly 0.66, where the label stays as it was.
             if (terrainDetailSlider.Value >= 0 && terrainDetailSlider.Value < 0.50)
             {
                 terrainDetailLabel.Text = "Low";
@@ -526,11 +525,11 @@ public class GraphicsScreen : MonoBehaviour
     public void commitCurrentSetting()
     {
         //Terrain Detail
-        if (terrainDetailSlider.Value >= 0.0f && terrainDetailSlider.Value < 0.49f)
+        if (terrainDetailSlider.Value >= 0.0f && terrainDetailSlider.Value < 0.50f)
         {
             CFGFileOperator.terrainDetail = " Low";
         }
-        else if (terrainDetailSlider.Value >= 0.50f && terrainDetailSlider.Value < 1.0f)
+        else if (terrainDetailSlider.Value >= 0.50f && terrainDetailSlider.Value < 0.66f)
         {
             CFGFileOperator.terrainDetail = " Default";
         }
@@ -581,10 +580,9 @@ public class GraphicsScreen : MonoBehaviour
 
         //Scatter Density Slider
         CFGFileOperator.scatterDensity = scatterDensitySlider.Value;
-        // Saved unrounded, so a slider that stops between steps stores a fractional level. For
-        // example, 0.7 stores 3.5, and the next load casts that down to step 3.
-        CFGFileOperator.renderQ = (renderQSlider.Value * 5);
-        CFGFileOperator.aeroFXQ = (aeroFXSlider.Value * 3);
+        // Rounded to the step that the label shows; for example 0.55 stores 3 ("Good").
+        CFGFileOperator.renderQ = (float)System.Math.Round(renderQSlider.Value * 5);
+        CFGFileOperator.aeroFXQ = (float)System.Math.Round(aeroFXSlider.Value * 3);
         CFGFileOperator.textureQ = textureQObj.currentStep;
         // Needs currentStep to be a valid index; with an empty resolution list this lookup throws.
         CFGFileOperator.resolution = screenResObj.values[screenResObj.currentStep];

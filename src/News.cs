@@ -124,11 +124,7 @@ public class News : MonoBehaviour
 		if (body.Length > 65)
 		{
 			body = body.Substring(0, 65);
-		}
-		if (body.Length > 0)
-		{
-			// Cutting back to the last space avoids a half word, and the ellipsis is added
-			// whenever there is any space, even when the text was not truncated.
+			// Cutting back to the last space avoids a half word; the ellipsis marks the cut.
 			int lastSpace = body.LastIndexOf(" ");
 			if (lastSpace > 0)
 			{
@@ -156,9 +152,6 @@ public class News : MonoBehaviour
 		if (body.Length > 60)
 		{
 			body = body.Substring(0, 60);
-		}
-		if (body.Length > 0)
-		{
 			int lastSpace = body.LastIndexOf(" ");
 			if (lastSpace > 0)
 			{

@@ -120,9 +120,9 @@ public class Play : MonoBehaviour {
     string launchFlags() {
         string flags = "";
 
-        // LC_ALL=C is passed as a plain argument, since the arguments string is all that is built.
+        // LC_ALL=C goes into the launcher's environment, which the game inherits.
         if (advSet.extChar)
-            flags += "LC_ALL=C ";
+            System.Environment.SetEnvironmentVariable("LC_ALL", "C");
 
         if (advSet.fakeFullS)
             flags += "-popupwindow ";

@@ -235,7 +235,7 @@ public class UpdateKSP : MonoBehaviour {
 			}
 			string patcherBinary = (onAMac || onLinux) ? "Patcher" : "Patcher.exe";
 			string localMD5 = patcherChecker.text;
-			string patcherMD5 = FileMD5String (patcherBinary);
+			string patcherMD5 = File.Exists (patcherBinary) ? FileMD5String (patcherBinary) : "";
 			if (localMD5.Contains ("<")) {
 				print ("Server returned an error: " + localMD5);
 			} else {

@@ -9,7 +9,7 @@ public class WindowManager: MonoBehaviour {
 			Debug.Log ("Resolution: " + r.ToString ());
 			if((float)r.width / r.height >= 1.6f){
 				Screen.SetResolution(r.width, r.height, false);
-				break;
+				return;
 			}
 		}
 		int mid = res_length / 2;

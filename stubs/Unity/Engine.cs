@@ -105,10 +105,11 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// There is no window here: the display keeps its size.
+        /// There is no window here: the display keeps its size and prints the one asked for.
         /// </summary>
         public static void SetResolution(int width, int height, bool fullscreen)
         {
+            Console.WriteLine("SetResolution: " + width + " x " + height);
         }
     }
 

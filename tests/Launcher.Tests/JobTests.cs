@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -22,6 +24,7 @@ public class JobTests : LauncherTest
         Assert.Equal("playOn", Texture("Play"));
         Assert.Equal("onTex", Texture("Settings"));
         Assert.Contains("DONT_SHOW_LAUNCHER = False", Read("Launcher_Data/E5150.cfg.bak"));
+        Assert.EndsWith("SetResolution: 1280 x 720", Printed.Split('\n').Last(line => line.StartsWith("SetResolution")));
     }
 
     [Fact]
@@ -30,8 +33,8 @@ public class JobTests : LauncherTest
         Start();
         Assert.Equal("05 Mar, 2014 -", Label("NewsPost1", "Date"));
         Assert.Equal("The new update brings the asteroid missions and a bigger launch...", Label("NewsPost1", "Body"));
-        Assert.Equal("We're...", Label("NewsPost2", "Body"));
-        Assert.Equal("Community...", Label("NewsPost3", "Title"));
+        Assert.Equal("We're testing.", Label("NewsPost2", "Body"));
+        Assert.Equal("Community spotlight", Label("NewsPost3", "Title"));
         Click("NewsPost2");
         Assert.Contains("OpenURL: https://news.example/post/2", Printed);
     }
@@ -78,12 +81,13 @@ public class JobTests : LauncherTest
     [Fact]
     public void PlayStartsTheGameWithTheAdvancedFlags()
     {
-        Write("Launcher_Data/E5150.cfg.bak", "AMD_MODE = True\nNO_LOG_MODE = True\n");
+        Write("Launcher_Data/E5150.cfg.bak", "AMD_MODE = True\nNO_LOG_MODE = True\nEXT_CHAR_MODE = True\n");
         Start();
         Click("Play");
+        Environment.SetEnvironmentVariable("LC_ALL", null);
         string launched = Path.Combine(game, "launched.txt");
         Assert.True(Until(() => File.Exists(launched) && File.ReadAllText(launched).Length > 0));
-        Assert.Equal("-nolog -force-gfx-st", File.ReadAllText(launched).Trim());
+        Assert.Equal("-nolog -force-gfx-st\nLC_ALL=C", File.ReadAllText(launched).Trim());
     }
 
     [Fact]
@@ -117,10 +121,12 @@ public class JobTests : LauncherTest
         Start();
         Click("Settings", "textureQPlusBut", "antiAliasPlusBut", "frameLimitPlusBut", "fullScreenBox");
         Slide("renderQSlider", 1f);
-        Slide("terrainDetailSlider", 1f);
+        Slide("terrainDetailSlider", 0.8f);
         Assert.Equal("Fantastic", Text("renderQLabel"));
         Assert.Equal("High", Text("terrainDetailLabel"));
         Click("apply");
+        Assert.True(CFGFileOperator.sm3Terrain);
+        Assert.Equal("False", Setting("PLANET_FORCE_SHADER_MODEL_2_0"));
         Assert.Equal("5", Setting("QUALITY_PRESET"));
         Assert.Equal("0", Setting("TEXTURE_QUALITY"));
         Assert.Equal("4", Setting("ANTI_ALIASING"));
@@ -149,6 +155,7 @@ public class JobTests : LauncherTest
     [Fact]
     public void AudioIsCommittedOnlyOnceVisited()
     {
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         Start();
         Click("Settings", "apply");
         Assert.Equal("0.5", Setting("MUSIC_VOLUME"));
@@ -164,6 +171,7 @@ public class JobTests : LauncherTest
         Assert.Equal("4", Setting("SOUND_NORMALIZER_THRESHOLD"));
         Assert.Equal("8", Setting("SOUND_NORMALIZER_RESPONSIVENESS"));
         Assert.Equal("False", Setting("SOUND_NORMALIZER_ENABLED"));
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
     }
 
     [Fact]

@@ -1,4 +1,6 @@
 using System.IO;
+using System.Reflection;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -11,7 +13,7 @@ public class RuleTests : LauncherTest
     {
         News news = new News();
         Assert.Equal("05 Mar, 2014", news.cleanDate("Wed, 05 Mar 2014 10:00:00 +0000"));
-        Assert.Equal("We're here", news.cleanBody("<p>We&#8217;re</p>\n<b>here</b>").Replace("...", " here"));
+        Assert.Equal("We're here", news.cleanBody("<p>We&#8217;re</p>\n<b>here</b>"));
         Assert.Equal("Short", news.cleanBody("\n<i>Short</i>"));
         string words = "aaaa bbbb cccc dddd eeee ffff gggg hhhh iiii jjjj kkkk llll mmmm nnnn";
         Assert.Equal(words.Substring(0, 64) + "...", news.cleanBody(words));
@@ -35,8 +37,12 @@ public class RuleTests : LauncherTest
         Click("antiAliasMinusBut", "antiAliasMinusBut", "antiAliasMinusBut", "antiAliasMinusBut");
         Assert.Equal("Off", Text("antiAliasLabel"));
         Slide("renderQSlider", 0.55f);
+        Slide("aeroFXSlider", 0.33f);
         Assert.Equal("Good", Text("renderQLabel"));
+        Assert.Equal("Very Low", Text("aeroFXLabel"));
         Click("apply");
+        Assert.Equal(3f, CFGFileOperator.renderQ);
+        Assert.Equal(1f, CFGFileOperator.aeroFXQ);
         Assert.Equal("1", Setting("ANTI_ALIASING"));
         Assert.Equal("-1", Setting("FRAMERATE_LIMIT"));
         Assert.Equal("0", Setting("TEXTURE_QUALITY"));
@@ -52,14 +58,25 @@ public class RuleTests : LauncherTest
     }
 
     [Fact]
-    public void SettingsFileWithoutVersionMarkerIsNotParsed()
+    public void PatcherThatCannotBeUnpackedIsDownloadedAgain()
     {
+        Write("patcher.md5", "0cc175b9c0f1b6a831c399e269772661");
+        Player.Load(0);
+        typeof(UpdateKSP).GetField("patcherHashURL", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Get<UpdateKSP>("Update"), "file://" + game + "/patcher.md5");
+        Assert.True(Until(() => GameObject.Find("Check") == null), "the check never ended");
+        Assert.Contains("Redownloading", Printed);
+    }
+
+    [Fact]
+    public void SettingsFileWithoutVersionMarkerIsRebuiltFromTheBackup()
+    {
+        Write("Launcher_Data/settings.cfg.bak", Read("settings.cfg"));
         string text = Read("settings.cfg").Replace("SETTINGS_FILE_VERSION = 1\n", "");
         Write("settings.cfg", text.Replace("MUSIC_VOLUME = 0.5", "MUSIC_VOLUME = 0.1"));
         CFGFileOperator.musicVol = 0.7f;
         Start();
-        Assert.Equal(0.7f, CFGFileOperator.musicVol);
-        Assert.Contains("Incompatible backup file", Printed);
-        Assert.DoesNotContain("// KSP Game Settings", Read("settings.cfg"));
+        Assert.Equal(0.5f, CFGFileOperator.musicVol);
+        Assert.Equal("0.5", Setting("MUSIC_VOLUME"));
+        Assert.Contains("SETTINGS_FILE_VERSION = 1", Read("Launcher_Data/settings.cfg.bak"));
     }
 }
