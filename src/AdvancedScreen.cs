@@ -138,11 +138,11 @@ public class AdvancedScreen : MonoBehaviour
         }
         if (x64But.StateName == "Checked")
         {
-            advSettings.setx64tate("True");
+            advSettings.setx64State("True");
         }
         else
         {
-            advSettings.setx64tate("False");
+            advSettings.setx64State("False");
         }
     }
 
@@ -216,11 +216,11 @@ public class AdvancedScreen : MonoBehaviour
         {
             if (x64But.StateName == "Checked")
             {
-                advSettings.setx64tate("True");
+                advSettings.setx64State("True");
             }
             else
             {
-                advSettings.setx64tate("False");
+                advSettings.setx64State("False");
             }
         }
     }

@@ -97,15 +97,15 @@ public class AdvancedSettings : MonoBehaviour
         Debug.Log("Loading Settings...");
         if (File.Exists(path))
         {
-            string[] advanceform = File.ReadAllLines(path);
-            foreach (string line in advanceform)
+            string[] lines = File.ReadAllLines(path);
+            foreach (string line in lines)
             {
                 // Each line must contain "="; IndexOf returns -1 otherwise and Substring throws.
                 // The key keeps its trailing space and the value its leading one. A repeated key
                 // makes Dictionary.Add throw.
-                string packString = line.Substring(0,line.IndexOf("="));
-                string actionString = line.Substring(line.IndexOf("=") + 1, line.Length - line.IndexOf("=") - 1);
-                advancedDict.Add(packString, actionString);
+                string key = line.Substring(0,line.IndexOf("="));
+                string value = line.Substring(line.IndexOf("=") + 1, line.Length - line.IndexOf("=") - 1);
+                advancedDict.Add(key, value);
             }
         }
         if (advancedDict.ContainsKey("DONT_SHOW_LAUNCHER "))
@@ -191,7 +191,7 @@ public class AdvancedSettings : MonoBehaviour
         noLog = System.Convert.ToBoolean(state);
     }
 
-    public void setx64tate(string state)
+    public void setx64State(string state)
     {
         x64Player = System.Convert.ToBoolean(state);
     }
