@@ -234,14 +234,14 @@ public class UpdateKSP : MonoBehaviour {
 				Debug.Log ("Something went wrong unpacking the file, reason: " + e);
 			}
 			string patcherBinary = (onAMac || onLinux) ? "Patcher" : "Patcher.exe";
-			string localMD5 = patcherChecker.text;
+			string serverMD5 = patcherChecker.text;
 			string patcherMD5 = File.Exists (patcherBinary) ? FileMD5String (patcherBinary) : "";
-			if (localMD5.Contains ("<")) {
-				print ("Server returned an error: " + localMD5);
+			if (serverMD5.Contains ("<")) {
+				print ("Server returned an error: " + serverMD5);
 			} else {
-				print ("[Updater] Server reports that Patcher has MD5 of " + localMD5);
+				print ("[Updater] Server reports that Patcher has MD5 of " + serverMD5);
 				print ("[Updater] Our own copy of " + patcherBinary + " has MD5 of " + patcherMD5);
-				if (!localMD5.Equals (patcherMD5)) {
+				if (!serverMD5.Equals (patcherMD5)) {
 					print ("[Updater]  Well, they don't match.  Redownloading...");
 					dlPatcher = true;
 				} else {
