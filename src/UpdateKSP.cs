@@ -216,9 +216,8 @@ public class UpdateKSP : MonoBehaviour {
 			form.AddField ("act", "patchermd5");
 			form.AddField ("experimental", "0");
 			form.AddField ("platID", GetOSCode());
-			string url = patcherHashURL;
-			print ("Checking patcher at " + url);
-			WWW patcherChecker = new WWW (url, form);
+			print ("Checking patcher at " + patcherHashURL);
+			WWW patcherChecker = new WWW (patcherHashURL, form);
 			yield return patcherChecker;
 			if(patcherChecker.error != null){
 				print("Connecting to patcher updater: " + patcherChecker.error);
@@ -286,7 +285,7 @@ public class UpdateKSP : MonoBehaviour {
 		WebClient dlSite = new WebClient();
 		dlSite.DownloadFileCompleted+=new System.ComponentModel.AsyncCompletedEventHandler(PatcherDownloaded);
 		dlSite.DownloadProgressChanged+= new DownloadProgressChangedEventHandler(DisplayDownloadProgress);
-		string dlTarget = (ApplicationRootPath() + "Patcher");
+		string dlTarget = ApplicationRootPath() + "Patcher";
 		string extension;
 
 		if (GetOSCode () == "linux") { 
