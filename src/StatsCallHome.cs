@@ -52,18 +52,18 @@ public class StatsCallHome : MonoBehaviour {
         form.AddField("platform", LAUNCHER_PLATFORM);
         form.AddField("value", _value);
 
-        var conection = new WWW(serverURL, form);
+        var connection = new WWW(serverURL, form);
 
-        yield return conection;
+        yield return connection;
 
-        if (conection.error != null) {
+        if (connection.error != null) {
 
-            print(conection.error);
+            print(connection.error);
             yield break;
         } else {
             // The send counts as successful only when the reply contains "OBTAINED"; otherwise the
             // reply text is logged.
-            if (conection.text.Contains("OBTAINED")) {
+            if (connection.text.Contains("OBTAINED")) {
                 print("Stats sent. Value: " + _value);
                 // The delayed quit finishes only after a successful send, so a failed request
                 // leaves the application running.
@@ -71,7 +71,7 @@ public class StatsCallHome : MonoBehaviour {
                     Application.Quit();
                 yield break;
             } else {
-                print(conection.text);
+                print(connection.text);
                 yield break;
             }
         }
