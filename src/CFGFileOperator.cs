@@ -55,7 +55,7 @@ public class CFGFileOperator : MonoBehaviour
         if (File.Exists(settingsPath))
         {
             // Extract all lines from config file into a List, splitting settings at '='s
-            cfgFileLines = File.ReadAllLines(settingsPath).OfType<string>().ToList();
+            cfgFileLines = File.ReadAllLines(settingsPath).ToList();
             // Copy current settings file to backup
             try
             {
@@ -119,7 +119,7 @@ public class CFGFileOperator : MonoBehaviour
     private void createSettingsFile()
     {
         // We will only search in the backup file to get the correct options
-        cfgFileLines = File.ReadAllLines(bakPath).OfType<string>().ToList();
+        cfgFileLines = File.ReadAllLines(bakPath).ToList();
         if (!checkSettingsFile())
         {
             Debug.Log("Incompatible backup file");
