@@ -49,19 +49,17 @@ public class News : MonoBehaviour
 			news.LoadXml(www.downloadHandler.text);
 			posts = new List<string[]>();
 
-			XmlNodeList xmlns = null;
-			
-			xmlns = news.GetElementsByTagName("post");
+			XmlNodeList postNodes = news.GetElementsByTagName("post");
 			
 			// Convert each post into an array of date, link, title and body
-			for (int i = 0; i < xmlns.Count; i++)
+			for (int i = 0; i < postNodes.Count; i++)
 			{
 				// Every post must have date and url attributes and regular-title and regular-body
 				// child elements; if any is missing, a null reference stops the whole loop.
-				string[] post = { cleanDate(xmlns[i].Attributes["date"].InnerText),
-					xmlns[i].Attributes["url"].InnerText,
-					cleanTitle(xmlns[i]["regular-title"].InnerText),
-					cleanBody(xmlns[i]["regular-body"].InnerText)
+				string[] post = { cleanDate(postNodes[i].Attributes["date"].InnerText),
+					postNodes[i].Attributes["url"].InnerText,
+					cleanTitle(postNodes[i]["regular-title"].InnerText),
+					cleanBody(postNodes[i]["regular-body"].InnerText)
 				};
 				posts.Add(post);
 			}
