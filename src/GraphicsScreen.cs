@@ -80,13 +80,11 @@ public class GraphicsScreen : MonoBehaviour
         scatterDensityObj.totalSteps = 10;
         scatterDensityObj.currentStep = 9;
         scatterDensityObj.values = new List<string>();
-        string toAdd;
         // Produces ten labels 0 through 90; they are never read back, because the density label is
         // formatted straight from the slider value as a percentage.
         for (int i = 0; i < 10; i++)
         {
-            toAdd = System.Convert.ToString(i * 10);
-            scatterDensityObj.values.Add(toAdd);
+            scatterDensityObj.values.Add(System.Convert.ToString(i * 10));
         }
 
         renderQObj = new DynamicUIElement();
@@ -159,9 +157,7 @@ public class GraphicsScreen : MonoBehaviour
         // for example step 1 is 60 FPS and step 7 is 180 FPS.
         for (int i = 3; i < 10; i++)
         {
-            string toSee = System.Convert.ToString((i * 20));
-            toSee = toSee + " FPS";
-            frameLimitObj.values.Add(toSee);
+            frameLimitObj.values.Add(System.Convert.ToString(i * 20) + " FPS");
         }
 
         //Setting delegates
@@ -269,16 +265,13 @@ public class GraphicsScreen : MonoBehaviour
         // gives 0.6. The saved value indexes the label list directly, so it has to lie in 0 to 5.
         renderQSlider.defaultValue = (CFGFileOperator.renderQ / 5f);
         renderQSlider.Value = (CFGFileOperator.renderQ / 5f);
-        int renderQObjIndex = (int)CFGFileOperator.renderQ;
-        renderQLabel.Text = renderQObj.values[renderQObjIndex];
+        renderQLabel.Text = renderQObj.values[(int)CFGFileOperator.renderQ];
         // The four aero levels 0 to 3 map onto 0 to 1 the same way; for example level 2 gives
         // about 0.667.
         aeroFXSlider.defaultValue = (CFGFileOperator.aeroFXQ / 3f);
         aeroFXSlider.Value = (CFGFileOperator.aeroFXQ / 3f);
-        int aeroFXObjIndex = (int)CFGFileOperator.aeroFXQ;
-        aeroFXLabel.Text = aeroFXObj.values[aeroFXObjIndex];
-        int texObjIndex = (int)CFGFileOperator.textureQ;
-        textureQLabel.Text = textureQObj.values[texObjIndex];
+        aeroFXLabel.Text = aeroFXObj.values[(int)CFGFileOperator.aeroFXQ];
+        textureQLabel.Text = textureQObj.values[(int)CFGFileOperator.textureQ];
         textureQObj.currentStep = (int)CFGFileOperator.textureQ;
 
         // If the saved resolution is not in the list, both the label and the step keep their
