@@ -4,7 +4,6 @@ public class WindowManager: MonoBehaviour {
 
 	void Awake(){
 		Resolution[] res = Screen.resolutions;
-		int res_length = res.Length;
 		foreach (Resolution r in res) {
 			Debug.Log ("Resolution: " + r.ToString ());
 			if((float)r.width / r.height >= 1.6f){
@@ -12,7 +11,7 @@ public class WindowManager: MonoBehaviour {
 				return;
 			}
 		}
-		int mid = res_length / 2;
+		int mid = res.Length / 2;
 		Screen.SetResolution(res[mid - 1].width, res[mid - 1].height, false);
 
 	}
